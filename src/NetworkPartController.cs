@@ -1,0 +1,7 @@
+using UnityEngine.Networking;
+
+public class NetworkPartController : NetworkBehaviour
+{
+	public NetworkInstanceId parentNetID;
+	public PlaneController planeController;
+}
