@@ -1,12 +1,10 @@
-// Does Unity's part: builds the scene, then reads lines such as "W 50", "UpArrow" or "Space 20" (keys held for a number of frames),
-// each followed by one frame with no key held, and prints the HUD. "respawn" is the respawn button; "break Wing" breaks off a part,
-// "destroy" destroys the target and "score" adds a hit, as the game's collisions would.
+// Does Unity's part: builds the scene, steps the frames with the keys typed on each line, and prints the HUD (see README.md).
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
-Scene scene = new Scene();
+Scene scene = new Scene(args.Length > 0 ? float.Parse(args[0]) : 0f);
 PlaneController plane = scene.local;
 string line;
 while ((line = System.Console.ReadLine()) != null)

@@ -660,7 +660,7 @@ public class PlaneController : NetworkBehaviour
 	void ChangeScore(int num, NetworkInstanceId id)
 	{
 		int index = sC._syncPlayerStats.IndexOf(sC._syncPlayerStats.ToList().Find(x => x.playerID == id));
-		scoreLocal = sC._syncPlayerStats[index].score;
+		scoreLocal = sC._syncPlayerStats[index].score + num;
 		sC.UpdatePlayerSettings(new ServerController.PlayerStatList()
 		{
 			playerID = sC.netId,
@@ -670,7 +670,7 @@ public class PlaneController : NetworkBehaviour
 			bA = true,
 			wA = true,
 			pA = true,
-			score = scoreLocal + num
+			score = scoreLocal
 		});
 	}
 }
