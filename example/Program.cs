@@ -40,5 +40,5 @@ while ((line = System.Console.ReadLine()) != null)
 		+ $"surfaces {surfaces}; position {plane.transform.position}, nose {plane.transform.right}");
 }
 
-int Shown(Sprite sprite) => Object.FindObjectsOfType<Image>().Count(i => i.sprite == sprite);
+static int Shown(Sprite sprite) => Object.FindObjectsOfType<Image>().Count(i => i.sprite == sprite);
 static string Hud(Text text) => $"{text.text} ({(text.color == Color.red ? "red" : text.color == Color.yellow ? "yellow" : "white")})";
