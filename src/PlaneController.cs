@@ -182,7 +182,7 @@ public class PlaneController : NetworkBehaviour
 
 			if (!cameraController.isCrashed)
 			{
-				if (propellorTR.parent = transform) { propellorTR.Rotate(Vector3.forward * (throttle * 1.13f + 20f), Space.Self); }
+				if (propellorTR.parent == transform) { propellorTR.Rotate(Vector3.forward * (throttle * 1.13f + 20f), Space.Self); }
 				pitchForce = 0f;
 				rollForce = 0f;
 				yawForce = 0f;

@@ -70,6 +70,15 @@ public class PlaneTests
 		Frames(1, KeyCode.UpArrow, KeyCode.W);
 		Assert.Equal(0, plane.throttle);
 		Assert.Same(plane.elNeutral, plane.eL.mesh);
+
+		plane.cameraController.isCrashed = false;
+		Quaternion spin = plane.propellorTR.rotation;
+		Host.Step();
+		Assert.NotEqual(spin, plane.propellorTR.rotation);
+		plane.propellorTR.parent = null;
+		spin = plane.propellorTR.rotation;
+		Host.Step();
+		Assert.Equal((null, spin), (plane.propellorTR.parent, plane.propellorTR.rotation));
 	}
 
 	[Fact]
