@@ -377,7 +377,7 @@ public class PlaneController : NetworkBehaviour
 
 		foreach (GameObject obj in planeObjects)
 		{
-			obj.gameObject.layer = 8;
+			obj.layer = 8;
 			obj.GetComponent<PlaneCollisionController>().isAttached = true;
 		}
 
@@ -579,8 +579,6 @@ public class PlaneController : NetworkBehaviour
 					posRect.localEulerAngles = Vector3.zero;
 
 					RectTransform shootRect = shooterMarkers[player].GetComponent<RectTransform>();
-					Vector3 prevPoint = shootRect.localPosition;
-
 					///Where shoot vector will be
 					shootRect.localPosition = new Vector3(tVec2.x, tVec2.y, 0.0f);
 					shootRect.localEulerAngles = Vector3.zero;
@@ -634,7 +632,7 @@ public class PlaneController : NetworkBehaviour
 		}
 		else if (speed > 37f)
 		{
-			speedControl = speedControl = 1 / (1 + Mathf.Exp(speed / 2f - 60f));
+			speedControl = 1 / (1 + Mathf.Exp(speed / 2f - 60f));
 		}
 		return speedControl;
 	}

@@ -49,7 +49,6 @@ namespace UnityEngine
 		public Transform transform;
 
 		public GameObject() { all.Add(this); Add(new RectTransform()); }
-		public GameObject gameObject => this;
 		public bool activeSelf { get; private set; } = true;
 		public void SetActive(bool value) => activeSelf = value;
 		public T AddComponent<T>() where T : Component, new() => (T)Add(new T());
