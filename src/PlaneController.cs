@@ -60,7 +60,7 @@ public class PlaneController : NetworkBehaviour
 	float[] speeds;
 	Vector3 locVel;
 
-	float x;
+	float forwardSpeed;
 
 	float initYaw;
 	float initPitch;
@@ -150,7 +150,7 @@ public class PlaneController : NetworkBehaviour
 			locVel = transform.InverseTransformDirection(rb.velocity);
 
 			speeds = new float[] { locVel.x, locVel.y, locVel.z };
-			x = speeds[0];
+			forwardSpeed = speeds[0];
 
 			throttleText.text = throttle.ToString();
 			sC.UpdatePlayerSettings(new ServerController.PlayerStatList()
@@ -178,7 +178,7 @@ public class PlaneController : NetworkBehaviour
 	{
 		if (isLocalPlayer)
 		{
-			x = speeds[0];
+			forwardSpeed = speeds[0];
 
 			if (!cameraController.isCrashed)
 			{
@@ -279,15 +279,15 @@ public class PlaneController : NetworkBehaviour
 				altitudeText.color = Color.white;
 			}
 
-			if (x <= 15f)
+			if (forwardSpeed <= 15f)
 			{
 				speedText.color = Color.red;
 			}
-			else if (x <= 20f)
+			else if (forwardSpeed <= 20f)
 			{
 				speedText.color = Color.yellow;
 			}
-			else if (x >= 80f)
+			else if (forwardSpeed >= 80f)
 			{
 				speedText.color = Color.yellow;
 			}
@@ -336,9 +336,9 @@ public class PlaneController : NetworkBehaviour
 				if (wingGone) { rb.AddForceAtPosition(new Vector3(0f, -0.1f, 0f), transform.position + transform.TransformDirection(new Vector3(10f, 0f, 0f))); }
 				if (speeds[0] < stallSpeed) { rb.AddForceAtPosition(new Vector3(0f, -0.01f, 0f), transform.position + transform.TransformDirection(new Vector3(10f, 0f, 0f))); }
 
-				Vector3 force2 = new Vector3(rollForce * rollMult + rollOffset, yawForce * yawMult + yawOffset, pitchForce * pitchMult + pitchOffset) * Time.fixedDeltaTime * SpeedMultiplier(x);
+				Vector3 torque = new Vector3(rollForce * rollMult + rollOffset, yawForce * yawMult + yawOffset, pitchForce * pitchMult + pitchOffset) * Time.fixedDeltaTime * SpeedMultiplier(forwardSpeed);
 
-				rb.AddRelativeTorque(force2);
+				rb.AddRelativeTorque(torque);
 				rb.AddRelativeForce(force1);
 			}
 		}
